@@ -378,7 +378,7 @@ namespace MyAccounts_InstallationSupport
                     ReturnValue = this.Download_FileFromFTP(LocalFile, FullPath);
                 }
 
-                else if (DTOLayer.MyDTO.MyInstallationMode == InstallationMode.Offline)
+                else if (DTOLayer.MyDTO.MyInstallationMode == InstallationMode.Local)
                 {
                     ReturnValue = this.Download_FileFromLocalSetup(MS, LocalFile, FullPath);
                 }
