@@ -6,17 +6,36 @@ using System.Xml;
 using DTOLayer;
 using MyAccounts_InstallationSupport;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 // The library keeps process-wide static settings, so no two tests run at once.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestFramework("MyAccounts_InstallationSupport.Tests.ConfiguredTestFramework", "MyAccounts_InstallationSupport.Tests")]
 
 namespace MyAccounts_InstallationSupport.Tests
 {
+    /// <summary>
+    /// Mono reads an app's config once, on the first read of any section, so the values go into the test
+    /// assembly's config file (made with the library's own Encrypt) before any test runs.
+    /// </summary>
+    public class ConfiguredTestFramework : XunitTestFramework
+    {
+        public ConfiguredTestFramework(IMessageSink MessageSink) : base(MessageSink)
+        {
+            TestSupport.WriteAppSettings(new Dictionary<string, string>
+            {
+                { "MyCode08", "127.0.0.1:" + TestSupport.FtpPort },
+                { "MyCode09", "tester" },
+                { "MyCode10", "secret" },
+                { "BaseFolder", TestSupport.BaseFolder },
+                { "MyInstallationMode", "Online" },
+            });
+        }
+    }
+
     static class TestSupport
     {
-        static readonly object Gate = new object();
-        static bool Written;
-
         public static string FtpPort
         {
             get { return Environment.GetEnvironmentVariable("FTP_PORT") ?? "2121"; }
@@ -25,32 +44,15 @@ namespace MyAccounts_InstallationSupport.Tests
         public static readonly string BaseFolder = NewFolder("base");
 
         /// <summary>
-        /// Mono reads an app's config once, so the values go into the test assembly's config file
-        /// (made with the library's own Encrypt) before anything reads it; then GetConfigData runs as the callers run it.
+        /// GetConfigData as the callers run it, over the values ConfiguredTestFramework wrote.
         /// </summary>
         public static bool ConfigData()
         {
-            GlobalFunctions GF = new GlobalFunctions();
-            lock (Gate)
-            {
-                if (!Written)
-                {
-                    WriteAppSettings(new Dictionary<string, string>
-                    {
-                        { "MyCode08", "127.0.0.1:" + FtpPort },
-                        { "MyCode09", "tester" },
-                        { "MyCode10", "secret" },
-                        { "BaseFolder", BaseFolder },
-                        { "MyInstallationMode", "Online" },
-                    });
-                    Written = true;
-                }
-            }
             MyDTO.MyInstallationMode = InstallationMode.Online;
-            return GF.GetConfigData();
+            return new GlobalFunctions().GetConfigData();
         }
 
-        static void WriteAppSettings(Dictionary<string, string> Values)
+        public static void WriteAppSettings(Dictionary<string, string> Values)
         {
             GlobalFunctions GF = new GlobalFunctions();
             string ConfigFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
