@@ -1,15 +1,26 @@
 #!/usr/bin/env bash
-# Builds the library and its tests, then runs every test under Mono (MONO_IOMAP=all for the code's
-# backslash paths) inside xvfb-run (Windows Forms).
+# Builds the library, its tests and the example, starts the test FTP server, then runs every test under
+# Mono (MONO_IOMAP=all for the code's backslash paths) inside xvfb-run (Windows Forms), and the example.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 cd "$root"
 
 dotnet build tests/MyAccounts_InstallationSupport.Tests -nologo -v q
+dotnet build examples/FtpRoundTrip -nologo -v q
+
+export FTP_PORT=${FTP_PORT:-2121} FTP_ROOT=$(mktemp -d)
+/usr/bin/python3 stubs/ftp_server.py "$FTP_PORT" "$FTP_ROOT" tester secret 2>"$FTP_ROOT.log" &
+ftp_pid=$!
+trap 'kill $ftp_pid 2>/dev/null || true' EXIT
+for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$FTP_PORT) 2>/dev/null && break; sleep 0.2; done
 out=tests/MyAccounts_InstallationSupport.Tests/bin/Debug/net48
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48)/xunit.console.exe
 
 rc=0
+example=$(mktemp -d)
+mkdir -p "$example/source/sub" && echo one > "$example/source/a.txt" && echo two > "$example/source/sub/b.txt"
+MONO_IOMAP=all mono examples/FtpRoundTrip/bin/Debug/net48/FtpRoundTrip.exe "$example/source" "$example/restored" || rc=1
+diff -r "$example/source" "$example/restored/Application" || rc=1
 MONO_IOMAP=all xvfb-run -a mono "$runner" "$out/MyAccounts_InstallationSupport.Tests.dll" \
     -noshadow -parallel none -xml "$out/results.xml" || rc=$?
 python3 - "$out/results.xml" <<'PY'

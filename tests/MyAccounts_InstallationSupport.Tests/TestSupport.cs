@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using DTOLayer;
 using MyAccounts_InstallationSupport;
@@ -71,6 +73,24 @@ namespace MyAccounts_InstallationSupport.Tests
             string Folder = Path.Combine(Path.GetTempPath(), "myacc-tests", Name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(Folder);
             return Folder;
+        }
+
+        /// <summary>
+        /// Answers each modal dialog that this thread opens, as a user's click would; the caller disposes it.
+        /// </summary>
+        public static Timer AnswerDialogs(DialogResult Answer, List<string> Titles)
+        {
+            Timer Clicker = new Timer { Interval = 300 };
+            Clicker.Tick += (s, e) =>
+            {
+                foreach (Form Dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    Titles.Add(Dialog.Text);
+                    Dialog.DialogResult = Answer;
+                }
+            };
+            Clicker.Start();
+            return Clicker;
         }
 
         public static string LogText()
