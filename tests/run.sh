@@ -1,18 +1,25 @@
 #!/usr/bin/env bash
-# Builds the library, its tests and the example, starts the test FTP server, then runs every test under
-# Mono (MONO_IOMAP=all for the code's backslash paths) inside xvfb-run (Windows Forms), and the example.
+# Builds the library, its tests, the example and the SQL Server stand-in, starts the test FTP server and the
+# stand-in, runs the example, then every test under Mono (MONO_IOMAP=all for the code's backslash paths) inside
+# xvfb-run (Windows Forms), and stops both servers.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
 cd "$root"
 
 dotnet build tests/MyAccounts_InstallationSupport.Tests -nologo -v q
 dotnet build examples/FtpRoundTrip -nologo -v q
+dotnet build stubs/SqlServerStandIn -nologo -v q
 
 export FTP_PORT=${FTP_PORT:-2121} FTP_ROOT=$(mktemp -d)
 /usr/bin/python3 stubs/ftp_server.py "$FTP_PORT" "$FTP_ROOT" tester secret 2>"$FTP_ROOT.log" &
 ftp_pid=$!
-trap 'kill $ftp_pid 2>/dev/null || true' EXIT
-for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$FTP_PORT) 2>/dev/null && break; sleep 0.2; done
+export SQL_PORT=${SQL_PORT:-14330}
+dotnet stubs/SqlServerStandIn/bin/Debug/net10.0/SqlServerStandIn.dll "$SQL_PORT" "$(mktemp -d)" &
+sql_pid=$!
+trap 'kill $ftp_pid $sql_pid 2>/dev/null || true' EXIT
+for port in $FTP_PORT $SQL_PORT; do
+    for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
+done
 out=tests/MyAccounts_InstallationSupport.Tests/bin/Debug/net48
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48)/xunit.console.exe
 
