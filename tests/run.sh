@@ -28,7 +28,7 @@ example=$(mktemp -d)
 mkdir -p "$example/source/sub" && echo one > "$example/source/a.txt" && echo two > "$example/source/sub/b.txt"
 MONO_IOMAP=all mono examples/FtpRoundTrip/bin/Debug/net48/FtpRoundTrip.exe "$example/source" "$example/restored" || rc=1
 diff -r "$example/source" "$example/restored/Application" || rc=1
-MONO_IOMAP=all xvfb-run -a mono "$runner" "$out/MyAccounts_InstallationSupport.Tests.dll" \
+PATH="$root/stubs:$PATH" MONO_IOMAP=all xvfb-run -a mono "$runner" "$out/MyAccounts_InstallationSupport.Tests.dll" \
     -noshadow -parallel none -xml "$out/results.xml" || rc=$?
 python3 - "$out/results.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET

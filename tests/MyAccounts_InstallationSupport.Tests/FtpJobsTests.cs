@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.Windows.Forms;
 using DTOLayer;
 using MyAccounts_InstallationSupport;
 using Xunit;
@@ -111,7 +110,7 @@ namespace MyAccounts_InstallationSupport.Tests
         {
             MyDTO.FTPPassword = "wrong";
             List<string> Dialogs = new List<string>();
-            using (TestSupport.AnswerDialogs(DialogResult.OK, Dialogs))
+            using (TestSupport.AnswerDialogs("OK", Dialogs))
             {
                 Assert.False(FTP.CheckAndCreateFTPFolders());
                 Assert.False(FTP.Download_File(MyProcessSpecific.Settings));

@@ -76,9 +76,9 @@ namespace MyAccounts_InstallationSupport.Tests
         }
 
         /// <summary>
-        /// Answers each modal dialog that this thread opens, as a user's click would; the caller disposes it.
+        /// Clicks the button of that text on each modal dialog this thread opens, as a user would; the caller disposes it.
         /// </summary>
-        public static Timer AnswerDialogs(DialogResult Answer, List<string> Titles)
+        public static Timer AnswerDialogs(string Button, List<string> Titles)
         {
             Timer Clicker = new Timer { Interval = 300 };
             Clicker.Tick += (s, e) =>
@@ -86,11 +86,16 @@ namespace MyAccounts_InstallationSupport.Tests
                 foreach (Form Dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
                     Titles.Add(Dialog.Text);
-                    Dialog.DialogResult = Answer;
+                    Controls(Dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == Button).PerformClick();
                 }
             };
             Clicker.Start();
             return Clicker;
+        }
+
+        static IEnumerable<Control> Controls(Control Parent)
+        {
+            return Parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
         }
 
         public static string LogText()
