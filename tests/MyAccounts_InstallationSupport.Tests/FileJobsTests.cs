@@ -4,7 +4,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using DTOLayer;
-using ICSharpCode.SharpZipLib.Zip;
 using MyAccounts_InstallationSupport;
 using Xunit;
 
