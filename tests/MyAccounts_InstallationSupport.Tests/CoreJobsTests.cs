@@ -129,7 +129,8 @@ namespace MyAccounts_InstallationSupport.Tests
         [Fact]
         public void ConfigDataIsReadFromTheAppConfig()
         {
-            Assert.True(TestSupport.ConfigData());
+            MyDTO.MyInstallationMode = InstallationMode.Online;
+            Assert.True(GF.GetConfigData());
             Assert.Equal("ftp://127.0.0.1:" + TestSupport.FtpPort, MyDTO.FTPServerName);
             Assert.Equal("tester", MyDTO.FTPUserId);
             Assert.Equal("secret", MyDTO.FTPPassword);
@@ -137,7 +138,7 @@ namespace MyAccounts_InstallationSupport.Tests
             Assert.Equal(TestSupport.BaseFolder + @"\Applications", MyDTO.ApplicationsSourceFolder);
             Assert.Equal(TestSupport.BaseFolder + @"\LocalInstaller", MyDTO.LocalInstallerFolder);
             Assert.True(File.Exists(MyDTO.CurrentDirectory + "MyAccounts_InstallationSupport.dll"));
-            Assert.Equal(InstallationMode.Online, MyDTO.MyInstallationMode);
+            Assert.Equal(InstallationMode.Local, MyDTO.MyInstallationMode);
         }
 
         [Fact]

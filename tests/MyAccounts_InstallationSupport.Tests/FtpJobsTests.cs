@@ -18,7 +18,8 @@ namespace MyAccounts_InstallationSupport.Tests
 
         public FtpJobsTests()
         {
-            Assert.True(TestSupport.ConfigData());
+            Assert.True(GF.GetConfigData());
+            MyDTO.MyInstallationMode = InstallationMode.Online;
             AppFolder = "Bakery-" + Guid.NewGuid().ToString("N").Substring(0, 6);
             MyDTO.TaxMode = TaxMode.GST;
             MyDTO.FTPApplicationFolder = AppFolder;

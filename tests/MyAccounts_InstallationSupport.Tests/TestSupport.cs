@@ -30,7 +30,7 @@ namespace MyAccounts_InstallationSupport.Tests
                 { "MyCode09", "tester" },
                 { "MyCode10", "secret" },
                 { "BaseFolder", TestSupport.BaseFolder },
-                { "MyInstallationMode", "Online" },
+                { "MyInstallationMode", "local" },
             });
         }
     }
@@ -43,15 +43,6 @@ namespace MyAccounts_InstallationSupport.Tests
         }
 
         public static readonly string BaseFolder = NewFolder("base");
-
-        /// <summary>
-        /// GetConfigData as the callers run it, over the values ConfiguredTestFramework wrote.
-        /// </summary>
-        public static bool ConfigData()
-        {
-            MyDTO.MyInstallationMode = InstallationMode.Online;
-            return new GlobalFunctions().GetConfigData();
-        }
 
         public static void WriteAppSettings(Dictionary<string, string> Values)
         {
