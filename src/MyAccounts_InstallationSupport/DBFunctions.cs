@@ -17,10 +17,7 @@ namespace MyAccounts_InstallationSupport
                 SqlCommand cmd = new SqlCommand(CommandText, con);
                 cmd.CommandType = CmdType;
                 cmd.CommandTimeout = 60;
-                if (Parameters != null)
-                {
-                    cmd.Parameters.AddRange(Parameters);
-                }
+                cmd.Parameters.AddRange(Parameters);
                 con.Open();
                 Result = cmd.ExecuteNonQuery();
             }

@@ -1,7 +1,7 @@
 // SQL Server stand-in for the tests (no registry serves SQL Server). A small TDS 7.4 server on 127.0.0.1 that
 // speaks as much of the protocol as Mono's System.Data.SqlClient uses: PRELOGIN (no encryption), LOGIN7 (the
 // Initial Catalog picks the database; any user and password are taken), SQL batches, RPC for sp_executesql and
-// for stored procedures by name with output parameters, result sets, row counts and errors. The SQL runs on
+// for stored procedures by name with output parameters (nvarchar, int and xml), result sets, row counts and errors. The SQL runs on
 // SQLite (Microsoft.Data.Sqlite), one database file per database name, made from schema.sql when new; only the
 // T-SQL forms the library sends are translated.
 //
@@ -76,7 +76,6 @@ class Session
                 else if (type == 0x10) Login(msg);
                 else if (type == 0x01) Batch(msg);
                 else if (type == 0x03) Rpc(msg);
-                else if (type == 0x06) Send(Done(0xFD, 0x20, 0, 0));
                 else throw new InvalidDataException("packet type " + type);
             }
         }
@@ -195,24 +194,17 @@ class Session
         p.Type = r.ReadByte();
         switch (p.Type)
         {
-            case 0x26: case 0x68: case 0x6D: // INTN, BITN, FLTN
+            case 0x26: // INTN
                 p.MaxLength = r.ReadByte();
                 byte length = r.ReadByte();
                 byte[] data = r.ReadBytes(length);
-                p.Value = length == 0 ? null
-                    : p.Type == 0x6D ? (length == 8 ? BitConverter.ToDouble(data) : BitConverter.ToSingle(data))
-                    : length == 8 ? BitConverter.ToInt64(data) : length == 4 ? BitConverter.ToInt32(data) : length == 2 ? BitConverter.ToInt16(data) : (object)(long)data[0];
+                p.Value = length == 0 ? null : length == 8 ? BitConverter.ToInt64(data) : (object)BitConverter.ToInt32(data);
                 break;
-            case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD: // (N)VARCHAR, (N)CHAR, VARBINARY, BINARY
+            case 0xE7: // NVARCHAR
                 p.MaxLength = r.ReadUInt16();
-                if (p.Type != 0xA5 && p.Type != 0xAD) r.ReadBytes(5);
-                byte[] bytes = p.MaxLength == 0xFFFF ? ReadPlp(r) : ReadUShortBytes(r);
-                p.Value = bytes == null ? null : Decode(p.Type, bytes);
-                break;
-            case 0x63: // NTEXT
-                r.ReadInt32(); r.ReadBytes(5);
-                int textLength = r.ReadInt32();
-                p.Value = textLength < 0 ? null : Encoding.Unicode.GetString(r.ReadBytes(textLength));
+                r.ReadBytes(5);
+                byte[] text = p.MaxLength == 0xFFFF ? ReadPlp(r) : ReadUShortBytes(r);
+                p.Value = text == null ? null : Encoding.Unicode.GetString(text);
                 break;
             case 0xF1: // XML
                 if (r.ReadByte() != 0) throw new NotSupportedException("XML schema");
@@ -237,12 +229,6 @@ class Session
         MemoryStream m = new MemoryStream();
         for (int chunk = r.ReadInt32(); chunk > 0; chunk = r.ReadInt32()) m.Write(r.ReadBytes(chunk));
         return m.ToArray();
-    }
-
-    static object Decode(byte type, byte[] bytes)
-    {
-        if (type == 0xA5 || type == 0xAD) return bytes;
-        return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(bytes) : Encoding.Latin1.GetString(bytes);
     }
 
     // T-SQL forms the library sends that SQLite spells otherwise.
@@ -347,7 +333,7 @@ class Session
         return m.ToArray();
     }
 
-    // Each column is bigint, float or nvarchar(max), by the values it holds.
+    // Each column is bigint or nvarchar(max), by the values it holds.
     static void WriteRows(MemoryStream m, SqliteDataReader reader, List<object[]> rows)
     {
         BinaryWriter w = new BinaryWriter(m);
@@ -356,7 +342,7 @@ class Session
         for (int i = 0; i < types.Length; i++)
         {
             IEnumerable<object> values = rows.Select(r => r[i]).Where(v => v != DBNull.Value);
-            types[i] = values.Any() && values.All(v => v is long) ? (byte)0x26 : values.Any() && values.All(v => v is long || v is double) ? (byte)0x6D : (byte)0xE7;
+            types[i] = values.Any() && values.All(v => v is long) ? (byte)0x26 : (byte)0xE7;
             w.Write(0); w.Write((ushort)1); w.Write(types[i]);
             if (types[i] == 0xE7) { w.Write((ushort)0xFFFF); w.Write(Collation); } else w.Write((byte)8);
             w.Write(BVarChar(reader.GetName(i)));
@@ -370,12 +356,11 @@ class Session
 
     static void WriteValue(BinaryWriter w, byte type, int maxLength, object value)
     {
-        if (type == 0x26 || type == 0x6D)
+        if (type == 0x26)
         {
             if (value == null || value == DBNull.Value) { w.Write((byte)0); return; }
             w.Write((byte)maxLength);
-            if (type == 0x6D) w.Write(Convert.ToDouble(value));
-            else if (maxLength == 8) w.Write(Convert.ToInt64(value));
+            if (maxLength == 8) w.Write(Convert.ToInt64(value));
             else w.Write(Convert.ToInt32(value));
             return;
         }
