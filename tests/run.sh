@@ -10,7 +10,7 @@ dotnet build tests/MyAccounts_InstallationSupport.Tests -nologo -v q
 dotnet build examples/FtpRoundTrip -nologo -v q
 dotnet build stubs/SqlServerStandIn -nologo -v q
 
-export FTP_PORT=${FTP_PORT:-2121} FTP_ROOT=$(mktemp -d)
+export FTP_PORT=2121 FTP_ROOT=$(mktemp -d)  # the example's App.config points at 2121
 /usr/bin/python3 stubs/ftp_server.py "$FTP_PORT" "$FTP_ROOT" tester secret 2>"$FTP_ROOT.log" &
 ftp_pid=$!
 export SQL_PORT=${SQL_PORT:-14330}

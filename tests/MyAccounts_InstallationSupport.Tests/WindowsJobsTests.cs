@@ -42,9 +42,10 @@ namespace MyAccounts_InstallationSupport.Tests
             Assert.Equal(Root + "\n", File.ReadAllText(Root + "/started.txt"));
             Assert.False(GF.StartProcess(Root, "missing", Here));
 
-            File.Copy("/bin/sleep", Root + "/myaccsleeper");
+            // Like a windowless program on Windows, it ignores the close request (Mono sends SIGTERM), so Kill ends it.
+            File.Copy("/usr/bin/perl", Root + "/myaccsleeper");
             Process.Start("chmod", "+x " + Root + "/myaccsleeper").WaitForExit();
-            Process Sleeper = Process.Start(Root + "/myaccsleeper", "60");
+            Process Sleeper = Process.Start(Root + "/myaccsleeper", "-e \"$SIG{TERM}='IGNORE'; sleep 60\"");
             Assert.True(GF.Close_Application("myaccsleeper"));
             Assert.True(Sleeper.WaitForExit(5000));
         }
