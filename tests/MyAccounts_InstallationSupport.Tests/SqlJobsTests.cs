@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Text;
 using DTOLayer;
 using MyAccounts_InstallationSupport;
@@ -39,16 +40,7 @@ namespace MyAccounts_InstallationSupport.Tests
 
         static void Run(string Con, string Qry, params object[] Values)
         {
-            using (SqlConnection con = new SqlConnection(Con))
-            {
-                SqlCommand cmd = new SqlCommand(Qry, con);
-                for (int i = 0; i < Values.Length; i++)
-                {
-                    cmd.Parameters.AddWithValue("@p" + i, Values[i]);
-                }
-                con.Open();
-                cmd.ExecuteNonQuery();
-            }
+            DBFunctions.ExecuteNonQuery(Con, CommandType.Text, Qry, Values.Select((v, i) => new SqlParameter("@p" + i, v)).ToArray());
         }
 
         [Fact]
