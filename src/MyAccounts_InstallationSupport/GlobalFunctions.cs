@@ -976,7 +976,21 @@ namespace MyAccounts_InstallationSupport
             {
                 if (Copy_Directory(Dir_SourcePath, Dir_DestinationPath))
                 {
-                    Result = Delete_Directory(Dir_SourcePath);
+                    //// Copy_Directory takes the top-level files only, so each subfolder moves before the source is deleted.
+                    bool SubDirectoryStatus = true;
+                    foreach (string SubDirectory in Directory.GetDirectories(Dir_SourcePath, "*.*"))
+                    {
+                        DirectoryInfo di = new DirectoryInfo(SubDirectory);
+                        if (!Move_Directory(SubDirectory, Dir_DestinationPath + @"\" + di.Name))
+                        {
+                            SubDirectoryStatus = false;
+                        }
+                    }
+
+                    if (SubDirectoryStatus)
+                    {
+                        Result = Delete_Directory(Dir_SourcePath);
+                    }
                 }
             }
             catch (Exception ex)

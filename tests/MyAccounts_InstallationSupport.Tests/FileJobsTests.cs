@@ -62,6 +62,7 @@ namespace MyAccounts_InstallationSupport.Tests
             Assert.True(GF.Move_Directory(Copy + @"\..\src\sub", Moved));
             Assert.False(Directory.Exists(Tree + @"\sub"));
             Assert.True(File.Exists(Moved + @"\b.txt"));
+            Assert.Equal("gamma", File.ReadAllText(Moved + @"\deeper\c.txt"));
 
             Assert.True(GF.Copy_File(Tree + @"\a.txt", Root + @"\a2.txt"));
             Assert.True(GF.Move_File(Root + @"\a2.txt", Root + @"\a3.txt"));
