@@ -84,29 +84,31 @@ namespace MyAccounts_InstallationSupport
                 GF.Delete_Directory(LocalFileFullName);
                 GF.Delete_File(LocalFileFullName);
 
-                FileStream fsOut = File.Create(LocalFileFullName);
-                ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(fsOut);
-                zipStream.SetLevel(9);
-
-                try
+                using (FileStream fsOut = File.Create(LocalFileFullName))
+                using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(fsOut))
                 {
-                    r_UpdateProgressMaximum(GF.GetFilesCountOfFolder(SelectedFolderPath));
-                }
-                catch (Exception)
-                { }
-                try
-                {
-                    r_UpdateProgressMarqueStyle();
-                }
-                catch (Exception)
-                { }
+                    zipStream.SetLevel(9);
 
-                int folderOffset = SelectedFolderPath.Length + (SelectedFolderPath.EndsWith("\\") ? 0 : 1);
-                ZipFolder(SelectedFolderPath, zipStream, folderOffset, MS);
+                    try
+                    {
+                        r_UpdateProgressMaximum(GF.GetFilesCountOfFolder(SelectedFolderPath));
+                    }
+                    catch (Exception)
+                    { }
+                    try
+                    {
+                        r_UpdateProgressMarqueStyle();
+                    }
+                    catch (Exception)
+                    { }
 
-                zipStream.IsStreamOwner = true;
-                zipStream.Finish();
-                zipStream.Close();
+                    int folderOffset = SelectedFolderPath.Length + (SelectedFolderPath.EndsWith("\\") ? 0 : 1);
+                    ZipFolder(SelectedFolderPath, zipStream, folderOffset, MS);
+
+                    zipStream.IsStreamOwner = true;
+                    zipStream.Finish();
+                    zipStream.Close();
+                }
 
                 ReturnValue = true;
             }
@@ -165,6 +167,7 @@ namespace MyAccounts_InstallationSupport
             catch (Exception ex)
             {
                 this.GF.WriteLogFile(ex);
+                throw;
             }
         }
 
@@ -836,6 +839,7 @@ namespace MyAccounts_InstallationSupport
             catch (Exception ex)
             {
                 this.GF.WriteLogFile(ex);
+                throw;
             }
         }
         #endregion

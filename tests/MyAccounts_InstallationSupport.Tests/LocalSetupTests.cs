@@ -72,6 +72,27 @@ namespace MyAccounts_InstallationSupport.Tests
         }
 
         [Fact]
+        public void ZipAndUnzipFailuresAreReported()
+        {
+            string Zip = "";
+            MakeApplication(Root + "/app");
+            using (new FileStream(Root + "/app/bin/lib.dll", FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.False(FTP.ZipFolder(MyProcessSpecific.Application, Root + "/app", ref Zip));
+            }
+
+            byte[] Noise = new byte[100000];
+            new Random(7).NextBytes(Noise);
+            File.WriteAllBytes(Root + "/app/bin/lib.dll", Noise);
+            Assert.True(FTP.ZipFolder(MyProcessSpecific.Application, Root + "/app", ref Zip));
+            byte[] Whole = File.ReadAllBytes(Zip);
+            Directory.CreateDirectory(Root + "/dest");
+            File.WriteAllBytes(Root + "/dest/Application", Whole.Take(Whole.Length / 2).ToArray());
+            Assert.False(FTP.UnZipIt(MyProcessSpecific.Application));
+            Assert.True(File.Exists(Root + "/dest/Application"));
+        }
+
+        [Fact]
         public void UnzipDatabaseExtractsIntoCurrentDirectory()
         {
             string Zip = "";
