@@ -1026,7 +1026,6 @@ namespace MyAccounts_InstallationSupport
                     {
                         string dirName = "";
                         bool YearFound = false;
-                        string Year = DateTime.Now.ToString("yyyy");
                         for (int i = 0; i < entry.Count(); i++)
                         {
                             if(YearFound == true)
@@ -1037,7 +1036,8 @@ namespace MyAccounts_InstallationSupport
                                     dirName += " ";
                                 }
                             }
-                            if (entry[i] == Year && YearFound == false)
+                            // The name follows the listing's date: month, day, then year or time.
+                            if (YearFound == false && System.Text.RegularExpressions.Regex.IsMatch(string.Join(" ", entry, 0, i + 1), @"\s[A-Za-z]{3}\s+\d{1,2}\s+(\d{4}|\d{1,2}:\d{2})$"))
                             {
                                 YearFound = true;
                             }
@@ -1046,7 +1046,10 @@ namespace MyAccounts_InstallationSupport
                         {
                             dirName = entry[entry.Count() - 1];
                         }
-                        dir_details.Add(dirName);
+                        if (dirName != "." && dirName != "..")
+                        {
+                            dir_details.Add(dirName);
+                        }
                         
                        
                     }
@@ -1062,7 +1065,7 @@ namespace MyAccounts_InstallationSupport
                     FtpWebRequest ftpFolder = (FtpWebRequest)WebRequest.Create(new Uri(DirPath));
                     ftpFolder.Credentials = new NetworkCredential(DTOLayer.MyDTO.FTPUserId, DTOLayer.MyDTO.FTPPassword);
                     ftpFolder.Method = WebRequestMethods.Ftp.RemoveDirectory;
-                    ftpFolder.GetResponse();
+                    ftpFolder.GetResponse().Close();
                 }
                 catch (Exception)
                 {
@@ -1072,10 +1075,12 @@ namespace MyAccounts_InstallationSupport
                         FtpWebRequest ftpFile = (FtpWebRequest)WebRequest.Create(new Uri(DirPath));
                         ftpFile.Credentials = new NetworkCredential(DTOLayer.MyDTO.FTPUserId, DTOLayer.MyDTO.FTPPassword);
                         ftpFile.Method = WebRequestMethods.Ftp.DeleteFile;
-                        ftpFile.GetResponse();
+                        ftpFile.GetResponse().Close();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        this.GF.WriteLogFile(ex);
+                        return ReturnValue;
                     }
                 }
                 ReturnValue = true;

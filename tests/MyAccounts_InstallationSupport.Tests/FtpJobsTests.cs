@@ -101,6 +101,10 @@ namespace MyAccounts_InstallationSupport.Tests
             MyDTO.FTPApplicationFolder = "Other";
             Upload(MyProcessSpecific.Settings, Root + @"\settings");
             Assert.True(File.Exists(Path.Combine(ServerFolder, "WindowsApplications", "GST", "Other", "Settings")));
+            string Spaced = Path.Combine(ServerFolder, "WindowsApplications", "GST", "Old setups");
+            Directory.CreateDirectory(Spaced);
+            File.WriteAllText(Path.Combine(Spaced, "read me.txt"), "old");
+            File.SetLastWriteTime(Path.Combine(Spaced, "read me.txt"), new DateTime(2020, 5, 1));
 
             Assert.True(FTP.Clear_RootFolder());
             Assert.False(Directory.Exists(Path.Combine(ServerFolder, "WindowsApplications")));
