@@ -333,6 +333,7 @@ namespace MyAccounts_InstallationSupport
                 request.Method = WebRequestMethods.Ftp.DeleteFile;
 
                 FtpWebResponse response = (FtpWebResponse)request.GetResponse();
+                response.Close();
 
                 ReturnValue = true;
 
