@@ -1433,13 +1433,12 @@ namespace MyAccounts_InstallationSupport
             {
                 foreach (string Command in Commands)
                 {
-                    ProcessStartInfo processStartInfo = new ProcessStartInfo("cmd.exe", "/k " + Command);
+                    ProcessStartInfo processStartInfo = new ProcessStartInfo("cmd.exe", "/c " + Command);
                     processStartInfo.CreateNoWindow = true;
                     processStartInfo.UseShellExecute = true;
                     processStartInfo.WindowStyle = ProcessWindowStyle.Minimized;
                     Process processTemp = Process.Start(processStartInfo);
-                    System.Threading.Thread.Sleep(5000);
-                    processTemp.Kill();
+                    processTemp.WaitForExit();
                 }
             }
             catch (Exception ex)

@@ -26,9 +26,10 @@ namespace MyAccounts_InstallationSupport.Tests
         [Fact]
         public void CmdCommandsRunEachInTurn()
         {
-            GF.Execute_CMD_Command(new List<string> { "echo first > " + Root + "/one.txt", "mkdir " + Root + "/two" });
+            GF.Execute_CMD_Command(new List<string> { "echo first > " + Root + "/one.txt", "mkdir " + Root + "/two", "sleep 6 && echo late > " + Root + "/late.txt" });
             Assert.Equal("first\n", File.ReadAllText(Root + "/one.txt"));
             Assert.True(Directory.Exists(Root + "/two"));
+            Assert.Equal("late\n", File.ReadAllText(Root + "/late.txt"));
         }
 
         [Fact]
