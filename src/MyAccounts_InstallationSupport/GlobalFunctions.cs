@@ -1476,6 +1476,7 @@ namespace MyAccounts_InstallationSupport
             {
                 SqlConnection _Connection1 = new SqlConnection(_ConnectionString.ToString());
                 _Connection1.Open();
+                _Connection1.Close();
 
                 _FunReturn = true;
             }
@@ -1535,18 +1536,20 @@ namespace MyAccounts_InstallationSupport
 
             try
             {
-                SqlConnection con = new SqlConnection(Connection.ToString());
-                if (con.State != System.Data.ConnectionState.Open)
+                using (SqlConnection con = new SqlConnection(Connection.ToString()))
                 {
-                    con.Open();
-                }
-                SqlCommand cmd = new SqlCommand(Command.ToString(), con);
+                    if (con.State != System.Data.ConnectionState.Open)
+                    {
+                        con.Open();
+                    }
+                    SqlCommand cmd = new SqlCommand(Command.ToString(), con);
 
-                _FunReturn = cmd.ExecuteScalar().ToString();
+                    _FunReturn = cmd.ExecuteScalar().ToString();
 
-                if (con.State != System.Data.ConnectionState.Closed)
-                {
-                    con.Close();
+                    if (con.State != System.Data.ConnectionState.Closed)
+                    {
+                        con.Close();
+                    }
                 }
             }
             catch (Exception ex)
@@ -1708,17 +1711,19 @@ namespace MyAccounts_InstallationSupport
         {
             try
             {
-                SqlConnection con = new SqlConnection(Connection.ToString());
-                if (con.State != System.Data.ConnectionState.Open)
+                using (SqlConnection con = new SqlConnection(Connection.ToString()))
                 {
-                    con.Open();
-                }
-                SqlCommand cmd = new SqlCommand(Command.ToString(), con);
-                cmd.ExecuteNonQuery();
+                    if (con.State != System.Data.ConnectionState.Open)
+                    {
+                        con.Open();
+                    }
+                    SqlCommand cmd = new SqlCommand(Command.ToString(), con);
+                    cmd.ExecuteNonQuery();
 
-                if (con.State != System.Data.ConnectionState.Closed)
-                {
-                    con.Close();
+                    if (con.State != System.Data.ConnectionState.Closed)
+                    {
+                        con.Close();
+                    }
                 }
             }
             catch (Exception ex)
@@ -1731,18 +1736,20 @@ namespace MyAccounts_InstallationSupport
         {
             try
             {
-                SqlConnection con = new SqlConnection(Connection.ToString());
-                if (con.State != System.Data.ConnectionState.Open)
+                using (SqlConnection con = new SqlConnection(Connection.ToString()))
                 {
-                    con.Open();
-                }
-                SqlCommand cmd = new SqlCommand(Command.ToString(), con);
-                cmd.Parameters.AddRange(Parameters);
-                cmd.ExecuteNonQuery();
+                    if (con.State != System.Data.ConnectionState.Open)
+                    {
+                        con.Open();
+                    }
+                    SqlCommand cmd = new SqlCommand(Command.ToString(), con);
+                    cmd.Parameters.AddRange(Parameters);
+                    cmd.ExecuteNonQuery();
 
-                if (con.State != System.Data.ConnectionState.Closed)
-                {
-                    con.Close();
+                    if (con.State != System.Data.ConnectionState.Closed)
+                    {
+                        con.Close();
+                    }
                 }
             }
             catch (Exception ex)
