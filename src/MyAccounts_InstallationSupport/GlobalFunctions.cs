@@ -1363,7 +1363,10 @@ namespace MyAccounts_InstallationSupport
                 foreach (string dir in Directories)
                 {
                     DirectoryInfo di = new DirectoryInfo(dir);
-                    SearchFile(dir, SearchFileName, ref FilePaths);
+                    if (SearchFile(dir, SearchFileName, ref FilePaths))
+                    {
+                        Result = true;
+                    }
                 }
             }
             catch (Exception ex)

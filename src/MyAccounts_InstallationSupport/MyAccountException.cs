@@ -44,10 +44,11 @@ namespace MyAccounts_InstallationSupport
                     st = st.Substring(strt, lngth);
 
                     //Get the Class name.
-                    lngth = st.IndexOf(".");
-                    // The text before the first dot is the first dotted segment. For
-                    // "App.Form1.btnSave_Click(Object sender)" this gives "App". With no dot,
-                    // IndexOf is -1 and Substring throws into the catch.
+                    lngth = st.LastIndexOf(".", st.LastIndexOf(".", st.IndexOf("(")) - 1);
+                    // The text before the dot ahead of the class is the namespace, however many
+                    // dotted segments it has. For "App.Form1.btnSave_Click(Object sender)" this
+                    // gives "App". With no "(", or fewer than two dots before it, LastIndexOf or
+                    // Substring throws into the catch.
                     cls_nm = st.Substring(0, lngth);
 
                     // The first match of cls_nm is at index 0, so this skips the name and its dot.
@@ -58,8 +59,7 @@ namespace MyAccounts_InstallationSupport
 
                     //Get the Method name.
                     lngth = st.IndexOf(".");
-                    // With the example above, method_nm becomes "Form1", the second dotted
-                    // segment.
+                    // With the example above, method_nm becomes "Form1", the class.
                     method_nm = st.Substring(0, lngth);
 
                     strt = st.IndexOf(method_nm) + method_nm.Length + 1;

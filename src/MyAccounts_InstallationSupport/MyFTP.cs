@@ -1198,6 +1198,8 @@ namespace MyAccounts_InstallationSupport
             try
             {
                 DateTime dt = FTPDetails_DateTime(MS);
+                // FTPDetails_DateTime gives 1 Jan 1900 when the server's date can't be had: no version is written then.
+                if (dt == new DateTime(1900, 1, 1)) { return; }
                 DataSet ds = new DataSet();
 
                 ds.Tables.Add();
