@@ -24,12 +24,12 @@ namespace MyAccounts_InstallationSupport
                 //The Exception can contain the multiple Methods which are executed parallelly. Hence, we will always capture only the starting method i.e.
                 //the 1st method where the exception is encountered.
                 string st = "";
-                string cls_nm = "";
+                string ns_nm = "";
                 int strt = 0;
                 int lngth = 0;
-                string method_nm = "";
+                string cls_nm = "";
 
-                string err_msg = "";
+                string method_nm = "";
 
                 if (!string.IsNullOrEmpty(ex.Message))
                 {
@@ -43,34 +43,34 @@ namespace MyAccounts_InstallationSupport
                     lngth = st.Length - strt;
                     st = st.Substring(strt, lngth);
 
-                    //Get the Class name.
+                    //Get the Namespace.
                     lngth = st.LastIndexOf(".", st.LastIndexOf(".", st.IndexOf("(")) - 1);
                     // The text before the dot ahead of the class is the namespace, however many
                     // dotted segments it has. For "App.Form1.btnSave_Click(Object sender)" this
                     // gives "App". With no "(", or fewer than two dots before it, LastIndexOf or
                     // Substring throws into the catch.
+                    ns_nm = st.Substring(0, lngth);
+
+                    // The first match of ns_nm is at index 0, so this skips the name and its dot.
+                    // What remains is "Form1.btnSave_Click(Object sender)".
+                    strt = st.IndexOf(ns_nm) + ns_nm.Length + 1;
+                    lngth = st.Length - strt;
+                    st = st.Substring(strt, lngth);
+
+                    //Get the Class name.
+                    lngth = st.IndexOf(".");
+                    // With the example above, cls_nm becomes "Form1", the class.
                     cls_nm = st.Substring(0, lngth);
 
-                    // The first match of cls_nm is at index 0, so this skips the name and its dot.
-                    // What remains is "Form1.btnSave_Click(Object sender)".
                     strt = st.IndexOf(cls_nm) + cls_nm.Length + 1;
                     lngth = st.Length - strt;
                     st = st.Substring(strt, lngth);
 
-                    //Get the Method name.
-                    lngth = st.IndexOf(".");
-                    // With the example above, method_nm becomes "Form1", the class.
-                    method_nm = st.Substring(0, lngth);
-
-                    strt = st.IndexOf(method_nm) + method_nm.Length + 1;
-                    lngth = st.Length - strt;
-                    st = st.Substring(strt, lngth);
-
-                    //Find the available character in the "(" i.e. the normal bracket.
+                    //Get the Method name: the text before the "(" i.e. the normal bracket.
                     lngth = st.IndexOf("(");
-                    // The text before "(" goes to err_msg, which is "btnSave_Click" in the
+                    // The text before "(" goes to method_nm, which is "btnSave_Click" in the
                     // example. A frame with no "(" throws here and nothing is written.
-                    err_msg = st.Substring(0, lngth);
+                    method_nm = st.Substring(0, lngth);
 
                     //The exceptions are logged in the Log.txt file placed in the current directory.
                     string aPath = "" + System.IO.Directory.GetCurrentDirectory() + "\\Log.txt";
@@ -79,7 +79,7 @@ namespace MyAccounts_InstallationSupport
                     // directory at call time, not the executable folder.
                     using (StreamWriter writer = new StreamWriter(aPath, true))
                     {
-                        writer.WriteLine(System.DateTime.Now + " -  > " + method_nm + " - " + err_msg + " - " + ex.Message);
+                        writer.WriteLine(System.DateTime.Now + " -  > " + cls_nm + " - " + method_nm + " - " + ex.Message);
                         writer.Close();
                     }
                 }
@@ -164,14 +164,14 @@ namespace MyAccounts_InstallationSupport
                 {
                     // Frame 0 is the method where the StackTrace object was built. The caller must
                     // create it inside the method it wants named.
-                    System.Diagnostics.StackFrame mot = New_StackTrace.GetFrame(0);
+                    System.Diagnostics.StackFrame frame = New_StackTrace.GetFrame(0);
 
                     //The exceptions are logged in the Log.txt file placed in the current directory.
                     string aPath = "" + System.IO.Directory.GetCurrentDirectory() + "\\Log.txt";
 
                     using (StreamWriter writer = new StreamWriter(aPath, true))
                     {
-                        writer.WriteLine(System.DateTime.Now + " -  > " + ClassName + " - " + mot.GetMethod().Name + " - " + ex.Message);
+                        writer.WriteLine(System.DateTime.Now + " -  > " + ClassName + " - " + frame.GetMethod().Name + " - " + ex.Message);
                         writer.Close();
                     }
                 }
@@ -197,14 +197,14 @@ namespace MyAccounts_InstallationSupport
                 {
                     // If the trace has no frames, GetFrame returns null, and the following
                     // GetMethod call throws into the catch.
-                    System.Diagnostics.StackFrame mot = New_StackTrace.GetFrame(0);
+                    System.Diagnostics.StackFrame frame = New_StackTrace.GetFrame(0);
 
                     //The exceptions are logged in the Log.txt file placed in the current directory.
                     string aPath = "" + System.IO.Directory.GetCurrentDirectory() + "\\Log.txt";
 
                     using (StreamWriter writer = new StreamWriter(aPath, true))
                     {
-                        writer.WriteLine(System.DateTime.Now + " -  > " + ClassName + " - " + mot.GetMethod().Name + " - " + Message);
+                        writer.WriteLine(System.DateTime.Now + " -  > " + ClassName + " - " + frame.GetMethod().Name + " - " + Message);
                         writer.Close();
                     }
                 }
