@@ -52,16 +52,16 @@ namespace MyAccounts_InstallationSupport
 
 
         public delegate void UpdateProgressVisible();
-        private UpdateProgressVisible r_UpdateProgressMarqueStyle;
+        private UpdateProgressVisible r_UpdateProgressVisible;
         public event UpdateProgressVisible MyPBVisible
         {
             add
             {
-                r_UpdateProgressMarqueStyle = (UpdateProgressVisible)System.Delegate.Combine(r_UpdateProgressMarqueStyle, value);
+                r_UpdateProgressVisible = (UpdateProgressVisible)System.Delegate.Combine(r_UpdateProgressVisible, value);
             }
             remove
             {
-                r_UpdateProgressMarqueStyle = (UpdateProgressVisible)System.Delegate.Remove(r_UpdateProgressMarqueStyle, value);
+                r_UpdateProgressVisible = (UpdateProgressVisible)System.Delegate.Remove(r_UpdateProgressVisible, value);
             }
         }
         #endregion
@@ -97,7 +97,7 @@ namespace MyAccounts_InstallationSupport
                     { }
                     try
                     {
-                        r_UpdateProgressMarqueStyle();
+                        r_UpdateProgressVisible();
                     }
                     catch (Exception)
                     { }
@@ -205,7 +205,7 @@ namespace MyAccounts_InstallationSupport
                     { }
                     try
                     {
-                        r_UpdateProgressMarqueStyle();
+                        r_UpdateProgressVisible();
                     }
                     catch (Exception)
                     { }
@@ -241,10 +241,10 @@ namespace MyAccounts_InstallationSupport
                     }
                 }
 
-                String fileName = file.Directory.FullName;
+                String folderName = file.Directory.FullName;
                 FillLocalInstallationSetups(MS, file.FullName);
                 if (File.Exists(file.FullName)) { File.Delete(file.FullName); }
-                if (GF.GetFilesCountOfFolder(fileName) == 0) { GF.Delete_Directory(fileName); }
+                if (GF.GetFilesCountOfFolder(folderName) == 0) { GF.Delete_Directory(folderName); }
             }
             catch (Exception ex)
             {
@@ -413,7 +413,7 @@ namespace MyAccounts_InstallationSupport
                     try
                     {
                         r_UpdateProgressMaximum(100);
-                        r_UpdateProgressMarqueStyle();
+                        r_UpdateProgressVisible();
                     }
                     catch (Exception)
                     { }
@@ -479,7 +479,7 @@ namespace MyAccounts_InstallationSupport
                     { }
                     try
                     {
-                        r_UpdateProgressMarqueStyle();
+                        r_UpdateProgressVisible();
                     }
                     catch (Exception)
                     { }
@@ -490,14 +490,14 @@ namespace MyAccounts_InstallationSupport
                     {
                         byte[] buffer = new byte[bufferSize];
                         int available = responseStream.Read(buffer, 0, bufferSize);
-                        int totalbytesWritenFor2KB = available;
+                        int totalbytesWritenForBuffer = available;
                         while (available > 0)
                         {
                             fileStreamWriter.Write(buffer, 0, available);
                             available = responseStream.Read(buffer, 0, bufferSize);
-                            totalbytesWritenFor2KB += available;
+                            totalbytesWritenForBuffer += available;
 
-                            if (totalbytesWritenFor2KB >= bufferSize)
+                            if (totalbytesWritenForBuffer >= bufferSize)
                             
                             {
                                 try
@@ -506,7 +506,7 @@ namespace MyAccounts_InstallationSupport
                                 }
                                 catch (Exception)
                                 { }
-                                totalbytesWritenFor2KB -= bufferSize;
+                                totalbytesWritenForBuffer -= bufferSize;
                             }
                         }
                         try
@@ -657,12 +657,12 @@ namespace MyAccounts_InstallationSupport
                 DTOLayer.MyDTO.InternetStatus  = true;
 
             }
-            catch (WebException  microsoftException)
+            catch (WebException  webException)
             {
                 ReturnValue = false;
                 request.Abort();
                 GF.MessageInternetError();
-                this.GF.WriteLogFile(microsoftException);
+                this.GF.WriteLogFile(webException);
             }
             catch(Exception ex)
             {
@@ -744,7 +744,7 @@ namespace MyAccounts_InstallationSupport
                     { }
                     try
                     {
-                        r_UpdateProgressMarqueStyle();
+                        r_UpdateProgressVisible();
                     }
                     catch (Exception)
                     { }
@@ -857,7 +857,7 @@ namespace MyAccounts_InstallationSupport
                 catch (Exception) { }
                 try
                 {
-                    r_UpdateProgressMarqueStyle();
+                    r_UpdateProgressVisible();
                 }
                 catch (Exception) { }
                 String ConfigFile = DTOLayer.MyDTO.DestFolder + MS.ToString();
@@ -1026,10 +1026,10 @@ namespace MyAccounts_InstallationSupport
                     if (entry.Count() > 0)
                     {
                         string dirName = "";
-                        bool YearFound = false;
+                        bool DateFound = false;
                         for (int i = 0; i < entry.Count(); i++)
                         {
-                            if(YearFound == true)
+                            if(DateFound == true)
                             {
                                 dirName += entry[i];
                                 if (i < entry.Count() - 1)
@@ -1038,12 +1038,12 @@ namespace MyAccounts_InstallationSupport
                                 }
                             }
                             // The name follows the listing's date: month, day, then year or time.
-                            if (YearFound == false && System.Text.RegularExpressions.Regex.IsMatch(string.Join(" ", entry, 0, i + 1), @"\s[A-Za-z]{3}\s+\d{1,2}\s+(\d{4}|\d{1,2}:\d{2})$"))
+                            if (DateFound == false && System.Text.RegularExpressions.Regex.IsMatch(string.Join(" ", entry, 0, i + 1), @"\s[A-Za-z]{3}\s+\d{1,2}\s+(\d{4}|\d{1,2}:\d{2})$"))
                             {
-                                YearFound = true;
+                                DateFound = true;
                             }
                         }
-                        if(YearFound == false)
+                        if(DateFound == false)
                         {
                             dirName = entry[entry.Count() - 1];
                         }
@@ -1117,8 +1117,8 @@ namespace MyAccounts_InstallationSupport
                 string[] Directorys = Directory.GetDirectories(SourceFolder, "*.*");
                 foreach (string DirName in Directorys)
                 {
-                    DirectoryInfo fi = new DirectoryInfo(DirName);
-                    this.Copy_Folder(DirName, DestFolder + "\\" + fi.Name);
+                    DirectoryInfo di = new DirectoryInfo(DirName);
+                    this.Copy_Folder(DirName, DestFolder + "\\" + di.Name);
                 }
 
             }
@@ -1177,8 +1177,8 @@ namespace MyAccounts_InstallationSupport
                 string[] Directorys = Directory.GetDirectories(SourceFolder, "*.*");
                 foreach (string DirName in Directorys)
                 {
-                    DirectoryInfo fi = new DirectoryInfo(DirName);
-                    this.Move_Folder(DirName, DestFolder + "\\" + fi.Name, MS);
+                    DirectoryInfo di = new DirectoryInfo(DirName);
+                    this.Move_Folder(DirName, DestFolder + "\\" + di.Name, MS);
                 }
                 if (GF.GetFilesCountOfFolder(SourceFolder) == 0)
                 {
