@@ -3,10 +3,6 @@
 // GlobalFunctions.Read_PathFromLink compiles against; nothing here resolves a .lnk file.
 namespace Shell32
 {
-    public class ShellClass
-    {
-    }
-
     public interface Folder
     {
         FolderItem ParseName(string bName);

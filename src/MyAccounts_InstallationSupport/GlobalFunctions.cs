@@ -1362,7 +1362,6 @@ namespace MyAccounts_InstallationSupport
                 string[] Directories = System.IO.Directory.GetDirectories(SourceFolder, "*.*");
                 foreach (string dir in Directories)
                 {
-                    DirectoryInfo di = new DirectoryInfo(dir);
                     if (SearchFile(dir, SearchFileName, ref FilePaths))
                     {
                         Result = true;
@@ -1870,7 +1869,6 @@ namespace MyAccounts_InstallationSupport
 
                 if (myPath_File.Contains(".lnk"))
                 {
-                    ShellClass sh = new ShellClass();
                     Folder objFolder = GetShell32NameSpaceFolder(myPath_Dir);
                     FolderItem lnkObj = objFolder.ParseName(myPath_File);
                     if (lnkObj != null)

@@ -67,7 +67,6 @@ namespace MyAccounts_InstallationSupport
         #endregion
 
         GlobalFunctions GF = new GlobalFunctions();
-        DTOLayer.ClientInfo_DTO DTO = new DTOLayer.ClientInfo_DTO();
         int bufferSize = 2048 * 7;
 
         public bool ZipFolder(MyProcessSpecific MS, string SelectedFolderPath, ref string LocalFileFullName)
@@ -701,7 +700,6 @@ namespace MyAccounts_InstallationSupport
                 using (ICSharpCode.SharpZipLib.Zip.ZipInputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(ZipedFile)))
                 {
 
-                    FileInfo file = new FileInfo(ZipedFile);
                     int TotalProcessCounts = 0;
 
                     switch (MS)
@@ -1014,7 +1012,6 @@ namespace MyAccounts_InstallationSupport
                 ftpreq.Credentials = new NetworkCredential(DTOLayer.MyDTO.FTPUserId, DTOLayer.MyDTO.FTPPassword);
                  ftpreq.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
                 System.IO.StreamReader rd = new System.IO.StreamReader(ftpreq.GetResponse().GetResponseStream());
-                System.Globalization.CultureInfo cultureInfo = System.Globalization.CultureInfo.GetCultureInfo("en-us");
                 
                 List<String> dir_details = new List<String>();
                
