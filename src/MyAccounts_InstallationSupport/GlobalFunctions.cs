@@ -89,12 +89,12 @@ namespace MyAccounts_InstallationSupport
             {
                 Apps.Add(new clsCmbItem("", ""));
 
-                foreach (clsCmbItem mob in lstMyApplications)
+                foreach (clsCmbItem Item in lstMyApplications)
                 {
-                    string Value = mob.ValueMember.ToString();
+                    string Value = Item.ValueMember.ToString();
                     if (Value == MyDTO.MyApps.MyAccountsInstaller)
                     {
-                        Apps.Add(mob);
+                        Apps.Add(Item);
                     }
                 }
             }
@@ -113,12 +113,12 @@ namespace MyAccounts_InstallationSupport
             {
                 Apps.Add(new clsCmbItem("", ""));
 
-                foreach (clsCmbItem mob in lstMyApplications)
+                foreach (clsCmbItem Item in lstMyApplications)
                 {
-                    string Value = mob.ValueMember.ToString();
+                    string Value = Item.ValueMember.ToString();
                     if (Value == MyDTO.MyApps.MyAccountsUpdator)
                     {
-                        Apps.Add(mob);
+                        Apps.Add(Item);
                     }
                 }
             }
@@ -137,13 +137,13 @@ namespace MyAccounts_InstallationSupport
             {
                 Apps.Add(new clsCmbItem("", ""));
 
-                foreach (clsCmbItem mob in lstMyApplications)
+                foreach (clsCmbItem Item in lstMyApplications)
                 {
-                    string Value = mob.ValueMember.ToString();
+                    string Value = Item.ValueMember.ToString();
 
                     if (WithOthers && Value == MyDTO.MyApps.OTHERS)
                     {
-                        Apps.Add(mob);
+                        Apps.Add(Item);
                     }
                     else if (
                         Value == MyDTO.MyApps.TowDBarcodePOS
@@ -173,7 +173,7 @@ namespace MyAccounts_InstallationSupport
                         || Value == MyDTO.MyApps.WarehouseManagement
                         )
                     {
-                        Apps.Add(mob);
+                        Apps.Add(Item);
                     }
                 }
             }
@@ -192,9 +192,9 @@ namespace MyAccounts_InstallationSupport
             {
                 Apps.Add(new clsCmbItem("", ""));
 
-                foreach (clsCmbItem mob in lstMyApplications)
+                foreach (clsCmbItem Item in lstMyApplications)
                 {
-                    string Value = mob.ValueMember.ToString();
+                    string Value = Item.ValueMember.ToString();
                     if (
                     Value == MyDTO.MyApps.FYC_Apparels
                     || Value == MyDTO.MyApps.FYC_ArtJewellery
@@ -205,7 +205,7 @@ namespace MyAccounts_InstallationSupport
                     || Value == MyDTO.MyApps.FYC_Restaurant
                     )
                     {
-                        Apps.Add(mob);
+                        Apps.Add(Item);
                     }
                 }
             }
