@@ -714,7 +714,7 @@ namespace MyAccounts_InstallationSupport
 
             try
             {
-                OTP = 2017.ToString();
+                OTP = "2017";
             }
             catch (Exception ex)
             {
@@ -1766,12 +1766,12 @@ namespace MyAccounts_InstallationSupport
             {
                 if (!string.IsNullOrEmpty(_StrXML))
                 {
-                    _StrXML = _StrXML.ToString().Replace("&", "&amp;");
-                    _StrXML = _StrXML.ToString().Replace("'", "&apos;");
-                    _StrXML = _StrXML.ToString().Replace("<", "&lt;");
-                    _StrXML = _StrXML.ToString().Replace(">", "&gt;");
-                    _StrXML = _StrXML.ToString().Replace("\"", "&quot;");
-                    _StrXML = _StrXML.ToString().Replace("\n", "&#xA;");
+                    _StrXML = _StrXML.Replace("&", "&amp;");
+                    _StrXML = _StrXML.Replace("'", "&apos;");
+                    _StrXML = _StrXML.Replace("<", "&lt;");
+                    _StrXML = _StrXML.Replace(">", "&gt;");
+                    _StrXML = _StrXML.Replace("\"", "&quot;");
+                    _StrXML = _StrXML.Replace("\n", "&#xA;");
                 }
             }
             catch (Exception ex)
